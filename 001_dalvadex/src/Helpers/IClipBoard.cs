@@ -1,0 +1,10 @@
+namespace dalvadex.Helpers
+{
+    /// <summary>
+    /// Platform service that returns the clipboard text.
+    /// </summary>
+    public interface IClipBoard
+    {
+        string GetTextFromClipBoard();
+    }
+}

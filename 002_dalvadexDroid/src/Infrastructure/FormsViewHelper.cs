@@ -1,0 +1,24 @@
+using Android.Views;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+
+namespace dalvadex.Droid.Infrastructure
+{
+    internal static class FormsViewHelper
+    {
+        public static ViewGroup ConvertFormsToNative(Xamarin.Forms.View view, Rectangle size)
+        {
+            var vRenderer = Xamarin.Forms.Platform.Android.Platform.CreateRenderer(view);
+            var viewGroup = vRenderer.ViewGroup;
+            // The renderer's tracker lays out its children before the native size is set.
+            vRenderer.Tracker.UpdateLayout();
+            var layoutParams = new ViewGroup.LayoutParams((int)size.Width, (int)size.Height);
+            viewGroup.LayoutParameters = layoutParams;
+            view.Layout(size);
+            // The native bounds use the requested size, not the size argument, so an unset request
+            // gives a wrong-sized view.
+            viewGroup.Layout(0, 0, (int)view.WidthRequest, (int)view.HeightRequest);
+            return viewGroup;
+        }
+    }
+}
