@@ -11,7 +11,6 @@ using dalvadex.Common;
 using dalvadex.Helpers;
 
 
-using dalvadex.Messages;
 
 
 namespace dalvadex

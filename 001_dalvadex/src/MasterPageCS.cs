@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Xamarin.Forms;
-using dalvadex.ViewModels.Presentation;
 using dalvadex.Common;
 using dalvadex.Elements;
 

@@ -15,6 +15,7 @@ using dalvadex.Elements;
 using dalvadex.Elements.CustomRendered;
 using dalvadex.Common;
 using dalvadex.Objects.RateQuote;
+using Constraint = dalvadex.Objects.PickupRequest.Constraint;
 using Microsoft.Azure.Mobile.Analytics;
 
 namespace dalvadex

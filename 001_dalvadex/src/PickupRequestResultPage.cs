@@ -6,9 +6,9 @@ using dalvadex.Objects.Shared;
 using dalvadex.Elements;
 using dalvadex.Common;
 using Newtonsoft.Json;
-using dalvadex.Objects.PickupRequest.Result;
 using Plugin.Toasts;
 using dalvadex.Elements.CustomRendered;
+using dalvadex.Helpers;
 
 namespace dalvadex
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Xamarin.Forms;
 using Newtonsoft.Json;
 using Plugin.Settings;
-using Microsoft.Azure.Mobile;
+using Analytics = Microsoft.Azure.Mobile.Analytics;
 using dalvadex.Helpers;
 using dalvadex.XfPopups;
 using dalvadex.Elements;

@@ -1,6 +1,5 @@
 using System;
 using Xamarin.Forms;
-using dalvadex.Interface;
 using dalvadex.Common;
 namespace dalvadex.Elements
 {

@@ -1,6 +1,5 @@
 using dalvadex.Common;
 using dalvadex.Helpers;
-using Toasts.Forms.Plugin.Abstractions;
 using Xamarin.Forms;
 
 namespace dalvadex.Elements.CustomRendered

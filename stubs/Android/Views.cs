@@ -1,0 +1,51 @@
+// Stand-in for Android.Views and the activity's window: the display and native views.
+using Android.Graphics;
+
+namespace Android.Views
+{
+    /// <summary>The phone's display: pixel size and density, settable.</summary>
+    public class Display
+    {
+        public static Display Default { get; } = new Display();
+
+        public int WidthPixels { get; set; } = 1080;
+        public int HeightPixels { get; set; } = 1920;
+        public float Density { get; set; } = 3f;
+
+        public void GetSize(Point outSize)
+        {
+            outSize.X = WidthPixels;
+            outSize.Y = HeightPixels;
+        }
+    }
+
+    public interface IWindowManager
+    {
+        Display DefaultDisplay { get; }
+    }
+
+    public class View
+    {
+        public int Left { get; private set; }
+        public int Top { get; private set; }
+        public int Right { get; private set; }
+        public int Bottom { get; private set; }
+
+        public void Layout(int l, int t, int r, int b)
+        {
+            Left = l; Top = t; Right = r; Bottom = b;
+        }
+    }
+
+    public class ViewGroup : View
+    {
+        public LayoutParams LayoutParameters { get; set; }
+
+        public class LayoutParams
+        {
+            public LayoutParams(int width, int height) { Width = width; Height = height; }
+            public int Width { get; }
+            public int Height { get; }
+        }
+    }
+}
