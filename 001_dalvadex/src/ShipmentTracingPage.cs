@@ -206,8 +206,8 @@ namespace dalvadex
                 if (result != null)
                 {
                     ResultObject realResult = JsonConvert.DeserializeObject<ResultObject>(result.ToString());
-                    // When the session check fails, nothing here turns the button back on or shows
-                    // an error; the loading popup is still closed after this block.
+                    // When the session check fails, the loading popup is closed and the button
+                    // turned back on after this block.
                     if (Util.isSessionStillActive(realResult.Result.Level, realResult.Result.Message, true))
                     {
                         List<List<Objects.Shipments.Shipment>> shipments =
@@ -268,6 +268,7 @@ namespace dalvadex
                 // CloseLoading is sent again after every branch, so some paths send it twice. Each
                 // path therefore ends with the popup closed, whatever branch ran.
                 MessagingCenter.Send((MainPageCS)Application.Current.MainPage, "GALVOVEL.App.CloseLoading");
+                btnSubmit.IsEnabled = true;
             }
             else
             {

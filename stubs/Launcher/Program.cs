@@ -1,6 +1,6 @@
-// The host's part, as Android plays it: creates MainActivity, runs its lifecycle (create, start,
-// resume) and prints the visible page. Then it reads a finger's actions from standard input, one a
-// line, and prints the screen after each:
+// The host's part, as Android plays it: starts the web service stand-in at Util.envURL, creates
+// MainActivity, runs its lifecycle (create, start, resume) and prints the visible page. Then it
+// reads a finger's actions from standard input, one a line, and prints the screen after each:
 //   tap TEXT | type PLACEHOLDER = TEXT | return PLACEHOLDER | back | clip TEXT | offline | online
 //   | pause | resume | print | quit
 using System;
@@ -11,7 +11,9 @@ using Plugin.Connectivity;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using dalvadex.Droid;
+using dalvadex.Helpers;
 
+await Carrier.ServiceHost.Build(new[] { "--urls", Util.envURL.TrimEnd('/') }).StartAsync();
 var activity = new MainActivity();
 activity.PerformCreate(new Bundle());
 activity.PerformStart();

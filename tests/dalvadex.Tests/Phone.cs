@@ -7,7 +7,11 @@ using Plugin.Connectivity;
 using Plugin.Settings;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
+using Microsoft.AspNetCore.Hosting.Server;
+using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.Extensions.DependencyInjection;
 using Xunit;
+using Carrier;
 using dalvadex.Droid;
 
 // The app's state is static (Forms, settings, the phone), so tests run one at a time.
@@ -20,8 +24,27 @@ namespace dalvadex.Tests
     {
         public static Looper Main => Looper.MainLooper;
 
+        static CarrierState service;
+
+        /// <summary>The web service stand-in, started once on a free loopback port.</summary>
+        public static CarrierState Service
+        {
+            get
+            {
+                if (service == null)
+                {
+                    var host = ServiceHost.Build(new[] { "--urls", "http://127.0.0.1:0" });
+                    host.StartAsync().Wait();
+                    Helpers.Util.envURL = host.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First() + "/";
+                    service = host.Services.GetRequiredService<CarrierState>();
+                }
+                return service;
+            }
+        }
+
         public static MainActivity Start(string token = "0")
         {
+            _ = Service;
             CrossSettings.Current.FilePath = Path.Combine(Path.GetTempPath(), "dalvadex-tests-" + Guid.NewGuid() + ".json");
             Helpers.Settings.Token = token;
             Main.Run(() =>
@@ -43,6 +66,10 @@ namespace dalvadex.Tests
 
         public static bool Popup(string text) =>
             Main.Run(() => Dialog.Open.Count > 0) && Screen.Split("-- popup --").Skip(1).Any(p => p.Contains(text));
+
+        public static bool Tap(string text) => Xamarin.Forms.Platform.Android.Screen.Tap(text);
+
+        public static bool Type(string placeholder, string text) => Xamarin.Forms.Platform.Android.Screen.Type(placeholder, text);
 
         public static void Until(Func<bool> condition, string what) =>
             Assert.True(Main.WaitFor(condition), "timed out waiting for " + what + "\n" + Screen);
