@@ -20,20 +20,21 @@ namespace Plugin.Settings
     {
         public string FilePath { get; set; } = Path.Combine(Path.GetTempPath(), "dalvadex-settings.json");
 
-        Dictionary<string, string> Load() => File.Exists(FilePath)
-            ? JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(FilePath)) ?? new Dictionary<string, string>()
+        static Dictionary<string, string> Load(string path) => File.Exists(path)
+            ? JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(path)) ?? new Dictionary<string, string>()
             : new Dictionary<string, string>();
 
         public string GetValueOrDefault(string key, string defaultValue) =>
-            Load().TryGetValue(key, out var value) ? value : defaultValue;
+            Load(FilePath).TryGetValue(key, out var value) ? value : defaultValue;
 
         public bool AddOrUpdateValue(string key, string value)
         {
             lock (this)
             {
-                var values = Load();
+                var path = FilePath;
+                var values = Load(path);
                 values[key] = value;
-                File.WriteAllText(FilePath, JsonConvert.SerializeObject(values));
+                File.WriteAllText(path, JsonConvert.SerializeObject(values));
             }
             return true;
         }

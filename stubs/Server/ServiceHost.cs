@@ -9,6 +9,8 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
@@ -27,7 +29,10 @@ namespace Carrier
         public string SignInSecret { get; set; }
         public int SessionMinutes { get; set; }
         public User[] Users { get; set; }
+        public JsonArray Shipments { get; set; }
     }
+
+    public record Mail(string Recipient, string Subject, string Body);
 
     /// <summary>The service's state: its data and the live sessions.</summary>
     public class CarrierState
@@ -37,6 +42,17 @@ namespace Carrier
         public Data Data { get; }
 
         public ConcurrentDictionary<string, (User User, DateTime LastSeen)> Sessions { get; } = new();
+
+        /// <summary>The mail the service has sent, oldest first.</summary>
+        public ConcurrentQueue<Mail> Mail { get; } = new();
+
+        public void Send(string recipient, string subject, string body)
+        {
+            Mail.Enqueue(new Mail(recipient, subject, body));
+            Console.WriteLine($"[mail] to {recipient}: {subject}\n{body}");
+        }
+
+        public static bool IsEmail(string address) => Regex.IsMatch(address ?? "", @"^[^@\s]+@[^@\s]+\.[^@\s]+$");
 
         public bool IsLive(string token)
         {
@@ -83,6 +99,7 @@ namespace Carrier
             });
 
             MapAccount(app, state);
+            Tracing.Map(app, state);
             return app;
         }
 

@@ -9,15 +9,7 @@ namespace dalvadex.Tests
 {
     public class AccountTests
     {
-        static bool SignedIn => Phone.Screen.Contains("[Sign Out]");
-
-        static void SignIn(string user = "jsmith", string password = "Freight#2017")
-        {
-            Assert.True(Phone.Tap("Sign In"));
-            Assert.True(Phone.Type("Username:", user));
-            Assert.True(Phone.Type("Password:", password));
-            Assert.True(Phone.Tap("SIGN IN"));
-        }
+        static bool SignedIn => Phone.SignedIn;
 
         static RateQuotePage RateQuote => Phone.Main.Run(() => (RateQuotePage)Phone.MainPage.tabbedPage.Children[1]);
 
@@ -74,8 +66,7 @@ namespace dalvadex.Tests
         public void SignOutAsksThenEndsTheSession()
         {
             Phone.Start();
-            SignIn();
-            Phone.Until(() => SignedIn, "signed in");
+            Phone.SignIn();
             var token = Settings.Token;
 
             Assert.True(Phone.Tap("Sign Out"));
@@ -99,8 +90,7 @@ namespace dalvadex.Tests
         public void RefusedSignOutKeepsTheToken()
         {
             Phone.Start();
-            SignIn();
-            Phone.Until(() => SignedIn, "signed in");
+            Phone.SignIn();
             var token = Settings.Token;
             Phone.Service.Sessions.Clear();
             Assert.True(Phone.Tap("Sign Out"));
@@ -114,8 +104,7 @@ namespace dalvadex.Tests
         public void ExpiredSessionReturnsTheAppToSignedOut()
         {
             Phone.Start();
-            SignIn();
-            Phone.Until(() => SignedIn, "signed in");
+            Phone.SignIn();
             Phone.Main.Run(() => RateQuote.CustDiscount.Entry.Text = "12");
             Phone.Service.Sessions.Clear();
 
@@ -138,8 +127,7 @@ namespace dalvadex.Tests
             Phone.Until(() => Settings.Token == "" && Phone.Screen.Contains("[Sign In]"), "signed out on start");
 
             var activity = Phone.Start();
-            SignIn();
-            Phone.Until(() => SignedIn, "signed in");
+            Phone.SignIn();
             activity.PerformPause();
             Phone.Service.Sessions.Clear();
             activity.PerformResume();

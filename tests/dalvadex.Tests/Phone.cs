@@ -45,10 +45,10 @@ namespace dalvadex.Tests
         public static MainActivity Start(string token = "0")
         {
             _ = Service;
-            CrossSettings.Current.FilePath = Path.Combine(Path.GetTempPath(), "dalvadex-tests-" + Guid.NewGuid() + ".json");
-            Helpers.Settings.Token = token;
             Main.Run(() =>
             {
+                CrossSettings.Current.FilePath = Path.Combine(Path.GetTempPath(), "dalvadex-tests-" + Guid.NewGuid() + ".json");
+                Helpers.Settings.Token = token;
                 Dialog.Open.Clear();
                 CrossConnectivity.Current.SetConnected(true);
             });
@@ -70,6 +70,18 @@ namespace dalvadex.Tests
         public static bool Tap(string text) => Xamarin.Forms.Platform.Android.Screen.Tap(text);
 
         public static bool Type(string placeholder, string text) => Xamarin.Forms.Platform.Android.Screen.Type(placeholder, text);
+
+        public static bool SignedIn => Screen.Contains("[Sign Out]");
+
+        /// <summary>Signs in through the sign-in page as a user of the service's data.</summary>
+        public static void SignIn(string user = "jsmith", string password = "Freight#2017")
+        {
+            Assert.True(Tap("Sign In"));
+            Assert.True(Type("Username:", user));
+            Assert.True(Type("Password:", password));
+            Assert.True(Tap("SIGN IN"));
+            Until(() => SignedIn, "signed in");
+        }
 
         public static void Until(Func<bool> condition, string what) =>
             Assert.True(Main.WaitFor(condition), "timed out waiting for " + what + "\n" + Screen);

@@ -63,7 +63,7 @@ namespace dalvadex.Tests
             Assert.True(await shown);
 
             Phone.Main.Run(() => XfPopups.XfPopups.ShowPopup(Phone.MainPage, new LoadingPopup()));
-            Assert.Single(Dialog.Open);
+            Assert.True(Dialog.Open.Count == 1, Phone.Screen);
             Phone.Main.Run(() => MessagingCenter.Send(Phone.MainPage, "GALVOVEL.App.CloseLoading"));
             Assert.Empty(Dialog.Open);
         }

@@ -38,6 +38,8 @@ namespace dalvadex.Helpers
 
 		static async Task<string> Send(HttpRequestMessage request, string token)
 		{
+			// A call over the network never answers before its caller has moved on.
+			await Task.Yield();
 			try
 			{
 				request.Headers.TryAddWithoutValidation("Token", token ?? "");
