@@ -926,12 +926,12 @@ namespace dalvadex
 					isValid = false;
 					ErrorMessages.Children.Add(new Label { Text = "Origin Zipcode is invalid.", TextColor = Color.Red });
 				}
-				// The city/state check runs only in the branch for an unrecognized code.
-				if (OriginCityState.Picker.SelectedIndex < 0 || string.IsNullOrEmpty(OriginCityState.Picker.Items[OriginCityState.Picker.SelectedIndex]))
-				{
-					isValid = false;
-					ErrorMessages.Children.Add(new Label { Text = "Origin City / State  is required.", TextColor = Color.Red });
-				}
+			}
+			// The city/state check runs for every code entered.
+			if (!string.IsNullOrEmpty(OriginZip.Entry.Text) && (OriginCityState.Picker.SelectedIndex < 0 || string.IsNullOrEmpty(OriginCityState.Picker.Items[OriginCityState.Picker.SelectedIndex])))
+			{
+				isValid = false;
+				ErrorMessages.Children.Add(new Label { Text = "Origin City / State  is required.", TextColor = Color.Red });
 			}
 
 			// Destination Zip Code
@@ -955,11 +955,11 @@ namespace dalvadex
 					isValid = false;
 					ErrorMessages.Children.Add(new Label { Text = "Destination Zipcode is invalid.", TextColor = Color.Red });
 				}
-				if (DestinationCityState.Picker.SelectedIndex < 0 || string.IsNullOrEmpty(DestinationCityState.Picker.Items[DestinationCityState.Picker.SelectedIndex]))
-				{
-					isValid = false;
-					ErrorMessages.Children.Add(new Label { Text = "Destination City / State  is required.", TextColor = Color.Red });
-				}
+			}
+			if (!string.IsNullOrEmpty(DestinationZip.Entry.Text) && (DestinationCityState.Picker.SelectedIndex < 0 || string.IsNullOrEmpty(DestinationCityState.Picker.Items[DestinationCityState.Picker.SelectedIndex])))
+			{
+				isValid = false;
+				ErrorMessages.Children.Add(new Label { Text = "Destination City / State  is required.", TextColor = Color.Red });
 			}
 
 			// Items

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -26,6 +27,8 @@ namespace Android.OS
 
         void Loop()
         {
+            // The phone's locale.
+            CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("en-US");
             SynchronizationContext.SetSynchronizationContext(new LooperContext(this));
             foreach (var action in queue.GetConsumingEnumerable())
             {

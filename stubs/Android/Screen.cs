@@ -160,9 +160,20 @@ namespace Xamarin.Forms.Platform.Android
             return false;
         }
 
-        /// <summary>The visible entry with this placeholder, topmost first.</summary>
-        public static Entry Entry(string placeholder) => Looper.MainLooper.Run(() =>
-            Roots().SelectMany(Visible).OfType<Entry>().FirstOrDefault(e => e.Placeholder == placeholder));
+        /// <summary>
+        /// The visible entry with this placeholder, or beside a label with this text, topmost first;
+        /// "NAME#2" is the second such entry.
+        /// </summary>
+        public static Entry Entry(string name) => Looper.MainLooper.Run(() =>
+        {
+            int hash = name.LastIndexOf('#'), nth = 1;
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth))
+                name = name.Substring(0, hash);
+            else
+                nth = 1;
+            return Roots().SelectMany(Visible).OfType<Entry>().Where(e => e.Placeholder == name ||
+                e.Parent is Layout<View> row && row.Children.OfType<Label>().Any(l => l.Text == name)).Skip(nth - 1).FirstOrDefault();
+        });
 
         /// <summary>Types text into the entry with this placeholder; false when there is none.</summary>
         public static bool Type(string placeholder, string text) => Looper.MainLooper.Run(() =>

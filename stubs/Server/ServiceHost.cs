@@ -30,6 +30,9 @@ namespace Carrier
         public int SessionMinutes { get; set; }
         public User[] Users { get; set; }
         public JsonArray Shipments { get; set; }
+        public ServiceCenter[] ServiceCenters { get; set; }
+        public ZipCode[] ZipCodes { get; set; }
+        public RateTariff RateQuote { get; set; }
     }
 
     public record Mail(string Recipient, string Subject, string Body);
@@ -100,6 +103,8 @@ namespace Carrier
 
             MapAccount(app, state);
             Tracing.Map(app, state);
+            ServicePoints.Map(app, state);
+            RateQuotes.Map(app, state);
             return app;
         }
 
