@@ -426,9 +426,9 @@ namespace dalvadex
 		public void Populate(RateQuoteResult rqResult, string serviceCode)
 		{
 			_rqOrgZip = rqResult.Request.Origin.ZipOrPostalCode;
-			_rqOrgCity = rqResult.Request.Origin.City + "," + rqResult.Request.Origin.StateOrProvince;
+			_rqOrgCity = rqResult.Request.Origin.City + ", " + rqResult.Request.Origin.StateOrProvince;
 			_rqDestZip = rqResult.Request.Destination.ZipOrPostalCode;
-			_rqDestCity = rqResult.Request.Destination.City + "," + rqResult.Request.Destination.StateOrProvince;
+			_rqDestCity = rqResult.Request.Destination.City + ", " + rqResult.Request.Destination.StateOrProvince;
 			_rqSvcCode = serviceCode;
 
 			//populate the weight of the destination line
@@ -746,9 +746,7 @@ namespace dalvadex
 							var pshipidx = 0;
 
 							// When the page was filled from a rate quote, preselect the quoted
-							// "City,State"; the picker entries are built as "City, State" with a
-							// space, so this match fails and index 0 is used unless the service
-							// formats it the same way.
+							// "City, State", built the same way as the picker entries.
 							if (!string.IsNullOrEmpty(_rqOrgCity))
 								pshipidx = ShipperCityState.Picker.Items.IndexOf(_rqOrgCity);
 
@@ -975,7 +973,7 @@ namespace dalvadex
                 {
 					svList.Id = 2;
 					svList.Code = ServiceLevelEnum.GSDS;
-					svList.Description = "";
+					svList.Description = "Guaranteed Service";
                 }
 
                 if (_gsamSvc.RadioCircle.Checked)
@@ -1396,14 +1394,11 @@ namespace dalvadex
 		private void TestTime()
 		{
 			var result = CloseTime.TimePicker.Time.Subtract(ReadyTime.TimePicker.Time);
-			// TimeSpan.Hours is the hours component only, so a difference of -30 minutes has Hours
-			// 0 and does not show the "close before ready" label; only a gap of a full hour or
-			// more does.
-			_pickupCloseTimeError.IsVisible = result.Hours < 0;
-			// Example: ready 13:00, close 14:30 gives Hours 1, so the two-hour warning shows;
-			// close 13:45 gives Hours 0 and shows nothing, because whole hours are compared, not
-			// minutes.
-			_closeTimeWindowError.IsVisible = result.Hours > 0 && result.Hours < 2;
+			// The whole difference counts, minutes included: close 30 minutes before ready shows
+			// the "close before ready" label.
+			_pickupCloseTimeError.IsVisible = result.TotalHours < 0;
+			// Example: ready 13:00, close 14:30 or 13:45 shows the two-hour warning.
+			_closeTimeWindowError.IsVisible = result.TotalHours > 0 && result.TotalHours < 2;
 		}
 
 		async void GetCountryLists()
@@ -1444,11 +1439,10 @@ namespace dalvadex
 			tempOrigin = ShipperCountry.Picker.Items.Count > 0 ? _origins[ShipperCountry.Picker.Items[ShipperCountry.Picker.SelectedIndex]].ISO3 : "USA";
 
 			var resultList = await Shared.GetCountriesFromSVC("DESTINATION", "PUR", tempOrigin);
+			// Cleared on success and on the fallback alike, so a second fallback finds no key left.
+			_destinations.Clear();
 			if (resultList != null && resultList.Count > 0)
 			{
-				// Cleared only on success; the fallback below adds to the existing dictionary, and
-				// a second fallback throws because the key already exists.
-				_destinations.Clear();
 				foreach (var country in resultList)
 				{
 					if (!_destinations.ContainsKey(country.CountryName))
@@ -1456,18 +1450,17 @@ namespace dalvadex
 						_destinations.Add(country.CountryName, country);
 					}
 				}
-
-				// Every existing item gets the new list; PopulateDestinationCountries adds names
-				// without clearing the picker, so repeated refreshes repeat the entries.
-				foreach (var item in Destinations.Children)
-				{
-					var desItem = (DestinationItem)item;
-					PopulateDestinationCountries(ref desItem);
-				}
 			}
 			else
 			{
 				_destinations.Add("UNITED STATES", new Country { CountryName = "UNITED STATES", ISO2 = "US", ISO3 = "USA", ValidateUsingZip = true, ZipLength = 5, ZipMask = "NNNNN", UseServicePointsDomestic = true });
+			}
+
+			// Every existing item gets the new list, which replaces its earlier entries.
+			foreach (var item in Destinations.Children)
+			{
+				var desItem = (DestinationItem)item;
+				PopulateDestinationCountries(ref desItem);
 			}
 		}
 
@@ -1475,7 +1468,11 @@ namespace dalvadex
 		{
 			int pdestidx = 0;
 			var selValue = string.Empty;
+			var previous = item.DestinationCountry.Picker.SelectedItem as string;
 
+			// The handler is detached while the entries are replaced and attached once below.
+			item.DestinationCountry.Picker.SelectedIndexChanged -= OnDestinationCountryChanged;
+			item.DestinationCountry.Picker.Items.Clear();
 			foreach (var tCountry in _destinations.Values) {
 				item.DestinationCountry.Picker.Items.Add (tCountry.CountryName);
 			}
@@ -1491,15 +1488,13 @@ namespace dalvadex
 				}
 			}
 			else {
-				selValue = item.DestinationCountry.Picker.SelectedIndex >= 0 ? item.DestinationCountry.Picker.Items [item.DestinationCountry.Picker.SelectedIndex] : "UNITED STATES";
+				selValue = previous ?? "UNITED STATES";
 			}
 
 			pdestidx = item.DestinationCountry.Picker.Items.IndexOf(selValue);
 			pdestidx = pdestidx >= 0 ? pdestidx : 0;
 			item.DestinationCountry.Picker.SelectedIndex = pdestidx;
 
-			// This subscribes again on every call, so a refreshed item runs
-			// OnDestinationCountryChanged once for each time it was populated.
 			item.DestinationCountry.Picker.SelectedIndexChanged += OnDestinationCountryChanged;
 
 			if (Destinations.Children[0] == item && !string.IsNullOrEmpty(_rqDestZip))

@@ -33,6 +33,8 @@ namespace Carrier
         public ServiceCenter[] ServiceCenters { get; set; }
         public ZipCode[] ZipCodes { get; set; }
         public RateTariff RateQuote { get; set; }
+        public JsonArray Countries { get; set; }
+        public PickupRules Pickup { get; set; }
     }
 
     public record Mail(string Recipient, string Subject, string Body);
@@ -105,6 +107,7 @@ namespace Carrier
             Tracing.Map(app, state);
             ServicePoints.Map(app, state);
             RateQuotes.Map(app, state);
+            Pickups.Map(app, state);
             return app;
         }
 

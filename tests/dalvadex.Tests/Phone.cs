@@ -13,6 +13,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 using Carrier;
 using dalvadex.Droid;
+using dalvadex.Elements;
 
 // The app's state is static (Forms, settings, the phone), so tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -56,7 +57,9 @@ namespace dalvadex.Tests
             activity.PerformCreate(new Bundle());
             activity.PerformStart();
             activity.PerformResume();
-            Main.Idle();
+            // Started once the pickup page has its countries, the last of the calls made on start.
+            Until(() => ((DestinationItem)((PickupRequestPage)MainPage.tabbedPage.Children[2]).Destinations.Children[0]).DestinationCountry.Picker.Items.Count > 0
+                && !Dialog.Open.Any(d => ((FormsViewGroup)d.ContentView).Element is LoadingPopup), "the start");
             return activity;
         }
 
