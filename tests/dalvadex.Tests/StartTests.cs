@@ -62,7 +62,7 @@ namespace dalvadex.Tests
             Assert.False(Phone.Popup("Something failed."));
             Assert.True(await shown);
 
-            Phone.Main.Run(() => XfPopups.XfPopups.ShowPopup(Phone.MainPage, new LoadingPopup()));
+            _ = Phone.Main.Run(() => XfPopups.XfPopups.ShowPopup(Phone.MainPage, new LoadingPopup()));
             Assert.True(Dialog.Open.Count == 1, Phone.Screen);
             Phone.Main.Run(() => MessagingCenter.Send(Phone.MainPage, "GALVOVEL.App.CloseLoading"));
             Assert.Empty(Dialog.Open);
