@@ -13,6 +13,15 @@ using Microsoft.AspNetCore.Http;
 
 namespace Carrier
 {
+    public class AccessorialFee
+    {
+        public string Title { get; set; }
+        public decimal Fee { get; set; }
+        public bool PerPiece { get; set; }
+    }
+
+    public record QuoteLevel(string Title, string Code, int ServiceDays, string QuoteNumber, decimal NetCharge);
+
     public class Level
     {
         public string Code { get; set; }
@@ -30,7 +39,7 @@ namespace Carrier
         public decimal MaxWeight { get; set; }
         public decimal CodFeePercent { get; set; }
         public decimal CodFeeMinimum { get; set; }
-        public Dictionary<string, JsonElement> Accessorials { get; set; }
+        public Dictionary<string, AccessorialFee> Accessorials { get; set; }
         public Level[] ServiceLevels { get; set; }
         public bool FreezableEnabled { get; set; }
         public int ValidDays { get; set; }
@@ -63,7 +72,7 @@ namespace Carrier
 
     public static class RateQuotes
     {
-        static readonly ConcurrentDictionary<string, (QuoteRequest Request, object[] Levels)> quotes = new();
+        static readonly ConcurrentDictionary<string, (QuoteRequest Request, QuoteLevel[] Levels)> quotes = new();
         static int quoteNumber = 40000;
 
         static object Charge(string title, decimal amount, string rate = "", string weight = "") =>
@@ -122,11 +131,9 @@ namespace Carrier
                 {
                     if (!tariff.Accessorials.TryGetValue(code.ToString(), out var fee))
                         continue;
-                    decimal amount = fee.GetProperty("Fee").GetDecimal();
-                    if (fee.TryGetProperty("PerPiece", out var perPiece) && perPiece.GetBoolean())
-                        amount *= Math.Max(1, request.OverDimensionPcs);
+                    decimal amount = fee.PerPiece ? fee.Fee * Math.Max(1, request.OverDimensionPcs) : fee.Fee;
                     net += amount;
-                    charges.Add(Charge(fee.GetProperty("Title").GetString(), amount));
+                    charges.Add(Charge(fee.Title, amount));
                 }
                 if (request.CODAmount > 0)
                 {
@@ -137,14 +144,8 @@ namespace Carrier
                 charges.Add(Charge("Net Charge", net));
 
                 int days = 1 + regions + (origin.Country != destination.Country ? 2 : 0);
-                var levels = tariff.ServiceLevels.Select(l => (object)new
-                {
-                    l.Title,
-                    l.Code,
-                    ServiceDays = days,
-                    QuoteNumber = "Q" + System.Threading.Interlocked.Increment(ref quoteNumber),
-                    NetCharge = Math.Round(net + l.Surcharge + net * l.Percent / 100, 2),
-                }).ToArray();
+                var levels = tariff.ServiceLevels.Select(l => new QuoteLevel(l.Title, l.Code, days,
+                    "Q" + System.Threading.Interlocked.Increment(ref quoteNumber), Math.Round(net + l.Surcharge + net * l.Percent / 100, 2))).ToArray();
 
                 var messages = new List<object> { new { Text = $"* Quote is valid through {DateTime.Today.AddDays(tariff.ValidDays):MM/dd/yyyy}." } };
                 if (origin.Country != destination.Country)
@@ -154,14 +155,13 @@ namespace Carrier
 
                 var id = Guid.NewGuid().ToString("N").Substring(0, 10);
                 quotes[id] = (request, levels);
-                QuotePoint Point(QuotePoint p) => new QuotePoint { City = p.City, StateOrProvince = p.StateOrProvince, ZipOrPostalCode = p.ZipOrPostalCode, CountryCode = p.CountryCode };
                 object Center(ServiceCenter c) => new { c.Code, c.Location, c.Phone, c.Address1, c.Address2, c.ZipCode };
                 return ServiceHost.Answer(0, null, id, new
                 {
                     GALVOVELRateQuote = new
                     {
-                        Origin = Point(request.Origin),
-                        Destination = Point(request.Destination),
+                        request.Origin,
+                        request.Destination,
                         OriginServiceCenter = Center(originCenter),
                         DestinationServiceCenter = Center(destinationCenter),
                         Charges = charges,
@@ -180,13 +180,12 @@ namespace Carrier
                     return ServiceHost.Answer(1, "The email address is not valid.");
                 if (!quotes.TryGetValue(form["activityID"].ToString(), out var quote))
                     return ServiceHost.Answer(1, "No such quote.");
-                var level = quote.Levels.Select(l => JsonSerializer.SerializeToElement(l)).FirstOrDefault(l => l.GetProperty("Code").GetString() == form["selectedLevel"]);
-                if (level.ValueKind == JsonValueKind.Undefined)
+                var level = quote.Levels.FirstOrDefault(l => l.Code == form["selectedLevel"]);
+                if (level == null)
                     return ServiceHost.Answer(1, "No such service level.");
                 state.Send(recipient, string.IsNullOrEmpty(form["subject"]) ? "Rate quote" : form["subject"].ToString(),
                     ($"{form["message"]}\nRate quote from {quote.Request.Origin.ZipOrPostalCode} to {quote.Request.Destination.ZipOrPostalCode}: " +
-                     $"{level.GetProperty("Title").GetString()} ({level.GetProperty("Code").GetString()}), quote # {level.GetProperty("QuoteNumber").GetString()}, " +
-                     $"net charge ${Money(level.GetProperty("NetCharge").GetDecimal())}").Trim());
+                     $"{level.Title} ({level.Code}), quote # {level.QuoteNumber}, net charge ${Money(level.NetCharge)}").Trim());
                 return ServiceHost.Answer(0);
             });
         }

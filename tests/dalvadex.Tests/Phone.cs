@@ -72,6 +72,9 @@ namespace dalvadex.Tests
 
         public static bool Tap(string text) => Xamarin.Forms.Platform.Android.Screen.Tap(text);
 
+        /// <summary>Taps a view by its own tap recognizer, as a finger on an icon does.</summary>
+        public static void TapView(View view) => Main.Run(() => view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view));
+
         public static bool Type(string placeholder, string text) => Xamarin.Forms.Platform.Android.Screen.Type(placeholder, text);
 
         public static bool SignedIn => Screen.Contains("[Sign Out]");

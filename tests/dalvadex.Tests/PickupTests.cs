@@ -142,11 +142,11 @@ namespace dalvadex.Tests
             for (int i = 0; i < 7; i++)
                 Assert.True(Phone.Tap("ADD ITEM"));
             Assert.DoesNotContain("[ ADD ITEM ]", Phone.Screen);
-            Set(() => Destination(1).Delete.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(Destination(1).Delete));
+            Phone.TapView(Destination(1).Delete);
             Assert.Equal(Enumerable.Range(1, 7).Select(n => "Item " + n), Phone.Main.Run(() => Form.Destinations.Children.Cast<DestinationItem>().Select(d => d.Namelbl.Text).ToArray()));
             Assert.Contains("[ ADD ITEM ]", Phone.Screen);
             while (Phone.Main.Run(() => Form.Destinations.Children.Count) > 1)
-                Set(() => Destination(0).Delete.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(Destination(0).Delete));
+                Phone.TapView(Destination(0).Delete);
             Assert.False(Destination(0).Delete.IsVisible);
         }
 

@@ -35,8 +35,6 @@ namespace dalvadex.Tests
 
         static RQItem Item(int index) => Phone.Main.Run(() => (RQItem)Form.ItemsLayout.Children[index]);
 
-        static void TapView(View view) => Phone.Main.Run(() => view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view));
-
         static string[] Names => Phone.Main.Run(() => Form.ItemsLayout.Children.Cast<RQItem>().Select(i => i.Namelbl.Text).ToArray());
 
         [Fact]
@@ -75,11 +73,11 @@ namespace dalvadex.Tests
             Assert.Equal(Enumerable.Range(1, 8).Select(n => "Item " + n), Names);
             Assert.DoesNotContain("[ ADD ITEM ]", Phone.Screen);
 
-            TapView(Item(2).Delete);
+            Phone.TapView(Item(2).Delete);
             Assert.Equal(Enumerable.Range(1, 7).Select(n => "Item " + n), Names);
             Assert.Contains("[ ADD ITEM ]", Phone.Screen);
             while (Names.Length > 1)
-                TapView(Item(Names.Length - 1).Delete);
+                Phone.TapView(Item(Names.Length - 1).Delete);
             Assert.False(Item(0).Delete.IsVisible);
 
             Assert.DoesNotContain("Pieces:", Phone.Screen);
@@ -87,7 +85,7 @@ namespace dalvadex.Tests
             Assert.True(Form.OverDimensions.CheckBox.Checked);
             Assert.Contains("Pieces: | [: ]", Phone.Screen);
 
-            TapView(Phone.Main.Run(() => (View)Form.Hazmat.Children[2]));
+            Phone.TapView(Phone.Main.Run(() => (View)Form.Hazmat.Children[2]));
             Phone.Until(() => Phone.MainPage.CurrentPage is AccessorialPage, "the option's page");
             Assert.StartsWith("Hazmat\nSelect this option if your freight is classified as hazardous.", Phone.Screen.Split('\n', 2)[1]);
 
