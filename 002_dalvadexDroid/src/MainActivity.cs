@@ -10,22 +10,22 @@ using dalvadex.Droid.Infrastructure;
 
 namespace dalvadex.Droid
 {
-	[Activity(Label = "dalvadex", MainLauncher = true)]
-	public class MainActivity : FormsApplicationActivity
-	{
-		protected override void OnCreate(Bundle bundle)
-		{
-			base.OnCreate(bundle);
+    [Activity(Label = "dalvadex", MainLauncher = true)]
+    public class MainActivity : FormsApplicationActivity
+    {
+        protected override void OnCreate(Bundle bundle)
+        {
+            base.OnCreate(bundle);
 
-			Forms.Init(this, bundle);
-			Popups.Init();
-			DependencyService.Register<IToastNotificator, ToastNotificator>();
+            Forms.Init(this, bundle);
+            Popups.Init();
+            DependencyService.Register<IToastNotificator, ToastNotificator>();
 
-			var size = DisplayHelper.GetSize();
-			App.ScreenSize = new Size(size.Width, size.Height);
-			App.osVersion = Build.VERSION.SdkInt;
+            var size = DisplayHelper.GetSize();
+            App.ScreenSize = new Size(size.Width, size.Height);
+            App.osVersion = Build.VERSION.SdkInt;
 
-			LoadApplication(new App());
-		}
-	}
+            LoadApplication(new App());
+        }
+    }
 }

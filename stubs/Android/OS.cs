@@ -91,8 +91,8 @@ namespace Android.OS
     {
         public static class VERSION
         {
-            /// <summary>The API level; settable to act as another Android version.</summary>
-            public static int SdkInt { get; set; } = 25;
+            /// <summary>The API level.</summary>
+            public static int SdkInt { get; } = 25;
         }
     }
 }

@@ -78,7 +78,6 @@ namespace Xamarin.Forms.Platform.Android
 
     public interface IVisualElementRenderer
     {
-        VisualElement Element { get; }
         ViewGroup ViewGroup { get; }
         VisualElementTracker Tracker { get; }
     }
@@ -109,11 +108,9 @@ namespace Xamarin.Forms.Platform.Android
         {
             public Renderer(VisualElement element)
             {
-                Element = element;
                 ViewGroup = new FormsViewGroup(element);
                 Tracker = new VisualElementTracker(element);
             }
-            public VisualElement Element { get; }
             public ViewGroup ViewGroup { get; }
             public VisualElementTracker Tracker { get; }
         }

@@ -1,5 +1,6 @@
 // Stand-in for the phone's screen and touch: prints what is visible (title, toolbar, tabs,
-// labels, entries, pickers, buttons, open dialogs) as text, and finds what a finger would tap.
+// labels, entries, editors, pickers, images, check boxes, buttons, open dialogs) as text, and
+// finds what a finger would tap, type into or pick.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,8 +35,19 @@ namespace Xamarin.Forms.Platform.Android
                     yield return visible;
         }
 
+        /// <summary>A view with a Checked state (a check box, a radio circle): "(x)" or "( )".</summary>
+        static string Check(Element element) =>
+            element.GetType().GetProperty("Checked")?.GetValue(element) is bool on ? (on ? "(x)" : "( )") : null;
+
+        /// <summary>The file an image shows, or null when it shows none.</summary>
+        static string FileOf(Image image) =>
+            image.Source is FileImageSource file && !string.IsNullOrEmpty(file.File) ? file.File : null;
+
         static string Show(Element element)
         {
+            var check = Check(element);
+            if (check != null)
+                return check;
             switch (element)
             {
                 case Label label:
@@ -53,8 +65,24 @@ namespace Xamarin.Forms.Platform.Android
                     return "<" + DateTime.Today.Add(time.Time).ToString("hh:mm tt") + ">";
                 case Button button:
                     return "[ " + button.Text + " ]" + (button.IsEnabled ? "" : " (disabled)");
+                case Image image:
+                    var shows = FileOf(image);
+                    return shows == null ? null : "(" + shows + ")";
             }
             return null;
+        }
+
+        /// <summary>What a row shows, left to right: each visible view that shows something.</summary>
+        static IEnumerable<string> Cells(Element element)
+        {
+            foreach (var child in ((IElementController)element).LogicalChildren)
+            {
+                if (child is VisualElement visual && !visual.IsVisible)
+                    continue;
+                var shown = Show(child);
+                foreach (var cell in shown != null ? new[] { shown } : Cells(child))
+                    yield return cell;
+            }
         }
 
         static void Print(Element element, StringBuilder screen)
@@ -76,7 +104,7 @@ namespace Xamarin.Forms.Platform.Android
             bool row = element is StackLayout stack && stack.Orientation == StackOrientation.Horizontal || element is Grid;
             if (row)
             {
-                var cells = Visible(element).Skip(1).Select(Show).Where(s => s != null).ToList();
+                var cells = Cells(element).ToList();
                 var line = string.Join(" | ", cells.Where((s, i) => i == 0 || s != cells[i - 1]));
                 if (line.Length > 0)
                     screen.AppendLine(line);
@@ -109,20 +137,33 @@ namespace Xamarin.Forms.Platform.Android
         {
             Button button => button.Text,
             Label label => label.FormattedText?.ToString() ?? label.Text,
+            Image image when Check(image) == null => FileOf(image),
             _ => null
         };
 
+        /// <summary>"NAME#2" names the second such view: gives the name and the number.</summary>
+        static string Nth(string name, out int nth)
+        {
+            int hash = name.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth))
+                return name.Substring(0, hash);
+            nth = 1;
+            return name;
+        }
+
         /// <summary>
-        /// Taps what shows the text, topmost first: a toolbar item, a tab, a button, or a view whose
-        /// tap recognizer (on it or a parent) handles it. False when nothing takes the tap.
+        /// Taps what shows the text (or the image's file), topmost first: a toolbar item, a tab, a
+        /// button, or a view whose tap recognizer (on it or a parent) handles it; "TEXT#2" taps the
+        /// second view showing it. False when nothing takes the tap.
         /// </summary>
         public static bool Tap(string text) => Looper.MainLooper.Run(() =>
         {
+            var name = Nth(text, out int nth);
             foreach (var root in Roots())
             {
                 if (root is Page && TapPageChrome((Page)root, text))
                     return true;
-                foreach (var element in Visible(root).Where(e => TextOf(e) == text))
+                foreach (var element in Visible(root).Where(e => TextOf(e) == name).Skip(nth - 1))
                 {
                     if (element is Button button)
                     {
@@ -160,30 +201,63 @@ namespace Xamarin.Forms.Platform.Android
             return false;
         }
 
-        /// <summary>
-        /// The visible entry with this placeholder, or beside a label with this text, topmost first;
-        /// "NAME#2" is the second such entry.
-        /// </summary>
-        public static Entry Entry(string name) => Looper.MainLooper.Run(() =>
+        /// <summary>Whether a label with this text stands in the view's row (the view may sit in a frame).</summary>
+        static bool Beside(View view, string name)
         {
-            int hash = name.LastIndexOf('#'), nth = 1;
-            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth))
-                name = name.Substring(0, hash);
-            else
-                nth = 1;
-            return Roots().SelectMany(Visible).OfType<Entry>().Where(e => e.Placeholder == name ||
-                e.Parent is Layout<View> row && row.Children.OfType<Label>().Any(l => l.Text == name)).Skip(nth - 1).FirstOrDefault();
-        });
+            var row = view.Parent;
+            while (row is ContentView)
+                row = row.Parent;
+            return row is Layout<View> layout && layout.Children.OfType<Label>().Any(l => l.Text == name);
+        }
 
-        /// <summary>Types text into the entry with this placeholder; false when there is none.</summary>
+        /// <summary>
+        /// The visible view of this kind whose own text (placeholder, title) is the name, or beside a
+        /// label with this text, topmost first; "NAME#2" is the second such view.
+        /// </summary>
+        static T Find<T>(string name, Func<T, string> own) where T : View
+        {
+            name = Nth(name, out int nth);
+            return Roots().SelectMany(Visible).OfType<T>().Where(v => own(v) == name || Beside(v, name)).Skip(nth - 1).FirstOrDefault();
+        }
+
+        /// <summary>The visible entry with this placeholder, or beside a label with this text.</summary>
+        public static Entry Entry(string name) => Looper.MainLooper.Run(() => Find<Entry>(name, e => e.Placeholder));
+
+        /// <summary>Types text into the entry or editor found as Entry finds one; false when there is none.</summary>
         public static bool Type(string placeholder, string text) => Looper.MainLooper.Run(() =>
         {
-            var entry = Entry(placeholder);
-            if (entry == null)
+            var input = Find<InputView>(placeholder, v => v.Placeholder);
+            if (input is not (Xamarin.Forms.Entry or Editor))
                 return false;
-            entry.Text = text;
+            input.Text = text;
             return true;
         });
+
+        /// <summary>The enabled picker, date or time picker found as Entry finds one, given to set.</summary>
+        static bool Set<T>(string name, Func<T, string> own, Func<T, bool> set) where T : View => Looper.MainLooper.Run(() =>
+        {
+            var view = Find(name, own);
+            return view != null && view.IsEnabled && set(view);
+        });
+
+        /// <summary>Chooses the item in the picker, as its dialog does; false when it has no such item.</summary>
+        public static bool Pick(string name, string item) => Set<Picker>(name, p => p.Title, p =>
+        {
+            int index = p.Items.IndexOf(item);
+            if (index >= 0)
+                p.SelectedIndex = index;
+            return index >= 0;
+        });
+
+        /// <summary>The picker's items as its dialog lists them, "NAME: A | B"; null when it can't open.</summary>
+        public static string Items(string name) => Looper.MainLooper.Run(() =>
+            Find<Picker>(name, p => p.Title) is Picker p && p.IsEnabled ? Nth(name, out _).TrimEnd(':') + ": " + string.Join(" | ", p.Items) : null);
+
+        /// <summary>Sets the date picker, as its dialog does.</summary>
+        public static bool Date(string name, DateTime date) => Set<DatePicker>(name, p => null, p => { p.Date = date; return true; });
+
+        /// <summary>Sets the time picker, as its dialog does.</summary>
+        public static bool Time(string name, TimeSpan time) => Set<TimePicker>(name, p => null, p => { p.Time = time; return true; });
 
         /// <summary>Presses the return key in the entry with this placeholder.</summary>
         public static bool Return(string placeholder) => Looper.MainLooper.Run(() =>

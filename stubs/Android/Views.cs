@@ -26,15 +26,7 @@ namespace Android.Views
 
     public class View
     {
-        public int Left { get; private set; }
-        public int Top { get; private set; }
-        public int Right { get; private set; }
-        public int Bottom { get; private set; }
-
-        public void Layout(int l, int t, int r, int b)
-        {
-            Left = l; Top = t; Right = r; Bottom = b;
-        }
+        public void Layout(int l, int t, int r, int b) { }
     }
 
     public class ViewGroup : View
@@ -43,9 +35,7 @@ namespace Android.Views
 
         public class LayoutParams
         {
-            public LayoutParams(int width, int height) { Width = width; Height = height; }
-            public int Width { get; }
-            public int Height { get; }
+            public LayoutParams(int width, int height) { }
         }
     }
 }

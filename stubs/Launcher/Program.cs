@@ -1,9 +1,13 @@
 // The host's part, as Android plays it: starts the web service stand-in at Util.envURL, creates
 // MainActivity, runs its lifecycle (create, start, resume) and prints the visible page. Then it
 // reads a finger's actions from standard input, one a line, and prints the screen after each:
-//   tap TEXT | type PLACEHOLDER = TEXT | return PLACEHOLDER | back | clip TEXT | offline | online
-//   | pause | resume | print | quit
+//   tap TEXT (a text shown, or an image's FILE) | type LABEL = TEXT (an entry or editor by its
+//   placeholder or the label beside it) | pick LABEL = ITEM | pick LABEL (prints its items)
+//   | date LABEL = MM/dd/yyyy | time LABEL = HH:mm | return LABEL | back | clip TEXT | offline
+//   | online | pause | resume | print | quit
+// LABEL#2 (TEXT#2) is the second such view.
 using System;
+using System.Globalization;
 using System.Threading;
 using Android.Content;
 using Android.OS;
@@ -29,12 +33,32 @@ while ((line = Console.ReadLine()) != null)
     var command = space < 0 ? line : line.Substring(0, space);
     var argument = space < 0 ? "" : line.Substring(space + 1);
     bool done = true;
+    string[] parts;
     switch (command)
     {
         case "tap": done = Screen.Tap(argument); break;
         case "type":
-            var parts = argument.Split(" = ", 2);
+            parts = argument.Split(" = ", 2);
             done = parts.Length == 2 && Screen.Type(parts[0], parts[1]);
+            break;
+        case "pick":
+            parts = argument.Split(" = ", 2);
+            if (parts.Length == 2)
+                done = Screen.Pick(parts[0], parts[1]);
+            else if (Screen.Items(argument) is string items)
+                Console.WriteLine(items);
+            else
+                done = false;
+            break;
+        case "date":
+            parts = argument.Split(" = ", 2);
+            done = parts.Length == 2 && DateTime.TryParseExact(parts[1], "MM/dd/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var date)
+                && Screen.Date(parts[0], date);
+            break;
+        case "time":
+            parts = argument.Split(" = ", 2);
+            done = parts.Length == 2 && TimeSpan.TryParseExact(parts[1], @"h\:mm", CultureInfo.InvariantCulture, out var time)
+                && Screen.Time(parts[0], time);
             break;
         case "return": done = Screen.Return(argument); break;
         case "back": Screen.Back(); break;

@@ -11,17 +11,11 @@ namespace Plugin.Connectivity.Abstractions
     }
 
     public delegate void ConnectivityChangedEventHandler(object sender, ConnectivityChangedEventArgs e);
-
-    public interface IConnectivity
-    {
-        bool IsConnected { get; }
-        event ConnectivityChangedEventHandler ConnectivityChanged;
-    }
 }
 
 namespace Plugin.Connectivity
 {
-    public class DeviceConnectivity : IConnectivity
+    public class DeviceConnectivity
     {
         public bool IsConnected { get; private set; } = true;
 

@@ -1,4 +1,6 @@
-// Stand-in for Plugin.Messaging: a phone dialer that can always call and records each number.
+// Stand-in for Plugin.Messaging: a phone dialer that can always call, records each number and
+// prints it.
+using System;
 using System.Collections.Generic;
 using Plugin.Messaging.Abstractions;
 
@@ -19,7 +21,11 @@ namespace Plugin.Messaging
 
         public bool CanMakePhoneCall => true;
 
-        public void MakePhoneCall(string number, string name = null) => Calls.Add(number);
+        public void MakePhoneCall(string number, string name = null)
+        {
+            Calls.Add(number);
+            Console.WriteLine("[call] " + number);
+        }
     }
 
     public class Messaging

@@ -1,5 +1,5 @@
-// Stand-in for Microsoft.Azure.Mobile (+ Analytics, Crashes): records the services started and
-// the events tracked.
+// Stand-in for Microsoft.Azure.Mobile (+ Analytics, Crashes): records the services started;
+// events tracked go nowhere.
 using System;
 using System.Collections.Generic;
 
@@ -17,9 +17,7 @@ namespace Microsoft.Azure.Mobile.Analytics
 {
     public static class Analytics
     {
-        public static List<string> Events { get; } = new List<string>();
-
-        public static void TrackEvent(string name, IDictionary<string, string> properties = null) => Events.Add(name);
+        public static void TrackEvent(string name, IDictionary<string, string> properties = null) { }
     }
 }
 

@@ -58,7 +58,7 @@ namespace Carrier
         {
             var rules = state.Data.Pickup;
 
-            app.MapGet("/Service/ServicePoints.svc/Countries/", (string type, string app, string origin) =>
+            app.MapGet("/Service/ServicePoints.svc/Countries/", (string type, string origin) =>
             {
                 var codes = type == "ORIGIN" ? rules.Origins
                     : rules.Destinations.GetValueOrDefault(string.IsNullOrEmpty(origin) ? "USA" : origin, new string[0]);

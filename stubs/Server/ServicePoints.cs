@@ -52,8 +52,8 @@ namespace Carrier
             return zip.Length == 10 && zip[5] == '-' ? zip.Substring(0, 5) : zip;
         }
 
-        public static ZipCode Find(CarrierState state, string zip, string country = null) =>
-            state.Data.ZipCodes.FirstOrDefault(z => z.Zip == Normalize(zip) && (country == null || z.Country == country));
+        public static ZipCode Find(CarrierState state, string zip) =>
+            state.Data.ZipCodes.FirstOrDefault(z => z.Zip == Normalize(zip));
 
         public static ServiceCenter CenterOf(CarrierState state, ZipCode zip) =>
             state.Data.ServiceCenters.FirstOrDefault(c => c.Code == zip?.ServiceCenter);

@@ -61,7 +61,7 @@ namespace dalvadex.Tests
             Phone.Until(() => OnResults, "the results");
             var screen = Phone.Screen;
             Assert.Contains("Pro #: | 123456789", screen);
-            Assert.Contains("BILLING PARTIES\nAcme Widgets | Cincinnati, OH | Shipper\nHarbor Supply Co | Portland, OR | Consignee\nHISTORY", screen);
+            Assert.Contains("BILLING PARTIES\nAcme Widgets | Cincinnati, OH | Shipper | (icon_swipe_lft.png)\nHarbor Supply Co | Portland, OR | Consignee | (icon_swipe_lft.png)\nHISTORY", screen);
             Assert.DoesNotContain("Third party", screen);
 
             Assert.True(Phone.Tap("Acme Widgets"));
