@@ -917,8 +917,8 @@ namespace dalvadex
 
 		private void checkDefaultSvcSelection(){
 			bool tempCheck = false;
-			// Standard is unchecked first so exactly one radio is checked after the rules below.
-			_stdSvc.RadioCircle.Checked = false;
+			// Every radio is unchecked first so exactly one is checked after the rules below.
+			_stdSvc.RadioCircle.Checked = _gsdsSvc.RadioCircle.Checked = _gsamSvc.RadioCircle.Checked = _gshwSvc.RadioCircle.Checked = false;
 
 			// _rqSvcCode comes from Populate; each guaranteed option is checked only when that
 			// level is visible, otherwise the next rule or Standard applies.
@@ -1470,7 +1470,8 @@ namespace dalvadex
 			var selValue = string.Empty;
 			var previous = item.DestinationCountry.Picker.SelectedItem as string;
 
-			// The handler is detached while the entries are replaced and attached once below.
+			// The handler is detached while the entries are replaced and attached once below; a
+			// country other than the one shown before is then set up as when the user picks it.
 			item.DestinationCountry.Picker.SelectedIndexChanged -= OnDestinationCountryChanged;
 			item.DestinationCountry.Picker.Items.Clear();
 			foreach (var tCountry in _destinations.Values) {
@@ -1496,6 +1497,8 @@ namespace dalvadex
 			item.DestinationCountry.Picker.SelectedIndex = pdestidx;
 
 			item.DestinationCountry.Picker.SelectedIndexChanged += OnDestinationCountryChanged;
+			if (previous != null && previous != (string)item.DestinationCountry.Picker.SelectedItem)
+				OnDestinationCountryChanged(item.DestinationCountry.Picker, EventArgs.Empty);
 
 			if (Destinations.Children[0] == item && !string.IsNullOrEmpty(_rqDestZip))
 			{

@@ -123,6 +123,34 @@ namespace dalvadex.Tests
         }
 
         [Fact]
+        public void ARouteChangeBooksTheLevelItShows()
+        {
+            Open();
+            FillValidRequest(Weekday());
+            Phone.Until(() => Form._gsamSvc.IsVisible, "the guaranteed levels");
+            Assert.True(Phone.Tap("Guaranteed By Noon"));
+            Set(() => Destination(0).DestinationZip.Entry.Text = "97217");
+            Phone.Until(() => !Phone.Screen.Contains("Guaranteed") && Phone.Screen.Contains("<Portland, OR>") && Android.App.Dialog.Open.Count == 0, "no guaranteed levels");
+            Assert.Contains("(x) | Standard Service", Phone.Screen);
+            Assert.True(Phone.Tap("SUBMIT"));
+            Phone.Until(() => OnConfirmation, "the confirmation");
+            Assert.Contains("Service Level: | Standard Service", Phone.Screen);
+        }
+
+        [Fact]
+        public void ACountryRefreshSetsUpTheDestinationsNewCountry()
+        {
+            Open();
+            Pick(Destination(0).DestinationCountry.Picker, "MEXICO");
+            Phone.Until(() => Items(Destination(0).DestinationCityState.Picker).Contains("Monterrey, NL") && Android.App.Dialog.Open.Count == 0, "the cities of Mexico");
+            Pick(Form.ShipperCountry.Picker, "CANADA");
+            Phone.Until(() => Items(Destination(0).DestinationCountry.Picker).Length == 2 && Android.App.Dialog.Open.Count == 0, "the destinations from Canada");
+            Assert.Equal("UNITED STATES", Destination(0).DestinationCountry.Picker.SelectedItem);
+            Assert.True(Destination(0).DestinationZip.IsVisible);
+            Assert.Empty(Items(Destination(0).DestinationCityState.Picker));
+        }
+
+        [Fact]
         public void ContactPhonesAndItems()
         {
             Open();

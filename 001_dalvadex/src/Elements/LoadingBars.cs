@@ -1,10 +1,12 @@
 using Xamarin.Forms;
 using dalvadex.Common;
+using dalvadex.XfPopups;
 
 namespace dalvadex.Elements
 {
 	/// <summary>
-	/// A row of bars that grow and shrink one after another while Animate is true.
+	/// A row of bars that grow and shrink one after another while Animate is true, until the popup
+	/// they stand in closes.
 	/// </summary>
 	public class LoadingBars : ContentView
 	{
@@ -25,6 +27,16 @@ namespace dalvadex.Elements
 			for (int i = 0; i < bars.Length; i++)
 				row.Children.Add(bars[i] = new BoxView { Color = ColorRef.RLGreen, WidthRequest = 15, VerticalOptions = LayoutOptions.Fill, ScaleY = 0.4 });
 			Content = row;
+			MessagingCenter.Subscribe<PopupBase>(this, PopupBase.CloseMessage, popup =>
+			{
+				for (var parent = Parent; parent != null; parent = parent.Parent)
+					if (parent == popup)
+					{
+						Animate = false;
+						MessagingCenter.Unsubscribe<PopupBase>(this, PopupBase.CloseMessage);
+						return;
+					}
+			});
 		}
 
 		void OnAnimateChanged(bool animate)
