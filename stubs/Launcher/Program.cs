@@ -33,16 +33,14 @@ while ((line = Console.ReadLine()) != null)
     var command = space < 0 ? line : line.Substring(0, space);
     var argument = space < 0 ? "" : line.Substring(space + 1);
     bool done = true;
-    string[] parts;
+    var parts = argument.Split(" = ", 2);
     switch (command)
     {
         case "tap": done = Screen.Tap(argument); break;
         case "type":
-            parts = argument.Split(" = ", 2);
             done = parts.Length == 2 && Screen.Type(parts[0], parts[1]);
             break;
         case "pick":
-            parts = argument.Split(" = ", 2);
             if (parts.Length == 2)
                 done = Screen.Pick(parts[0], parts[1]);
             else if (Screen.Items(argument) is string items)
@@ -51,12 +49,10 @@ while ((line = Console.ReadLine()) != null)
                 done = false;
             break;
         case "date":
-            parts = argument.Split(" = ", 2);
             done = parts.Length == 2 && DateTime.TryParseExact(parts[1], "MM/dd/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var date)
                 && Screen.Date(parts[0], date);
             break;
         case "time":
-            parts = argument.Split(" = ", 2);
             done = parts.Length == 2 && TimeSpan.TryParseExact(parts[1], @"h\:mm", CultureInfo.InvariantCulture, out var time)
                 && Screen.Time(parts[0], time);
             break;
