@@ -130,8 +130,7 @@ namespace dalvadex.Tests
             Phone.Until(() => Form._gsamSvc.IsVisible, "the guaranteed levels");
             Assert.True(Phone.Tap("Guaranteed By Noon"));
             Set(() => Destination(0).DestinationZip.Entry.Text = "97217");
-            Phone.Until(() => !Phone.Screen.Contains("Guaranteed") && Phone.Screen.Contains("<Portland, OR>") && Android.App.Dialog.Open.Count == 0, "no guaranteed levels");
-            Assert.Contains("(x) | Standard Service", Phone.Screen);
+            Phone.Until(() => !Phone.Screen.Contains("Guaranteed") && Phone.Screen.Contains("<Portland, OR>") && Phone.Screen.Contains("(x) | Standard Service") && Android.App.Dialog.Open.Count == 0, "Standard Service alone");
             Assert.True(Phone.Tap("SUBMIT"));
             Phone.Until(() => OnConfirmation, "the confirmation");
             Assert.Contains("Service Level: | Standard Service", Phone.Screen);
