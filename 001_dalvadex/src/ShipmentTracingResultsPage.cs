@@ -32,8 +32,11 @@ namespace dalvadex
             for (int i = 0; i < shipments.Count; i++)
 			{
                 // Overwritten on each pass, so after the loop it holds the number of the last
-                // shipment. This is the value ShowPartyInfo passes on.
+                // shipment. ShowPartyInfo passes on the number its party's tap carries instead.
                 proNum = shipments[i].ShipmentNumber;
+                // Each shipment after the first gets a block of its own, below the previous one's extras.
+                if (i > 0)
+                    resultsLayout = new StackLayout { Padding = PaddingRef.Default, VerticalOptions = LayoutOptions.Start, BackgroundColor = Color.White, Spacing = 1 };
                 resultsLayout.Children.Add(new Elements.DetailItem("Pro #:", shipments[i].ShipmentNumber, ColorRef.RLBlueGray, FontRef.LargeHeader) { Padding = PaddingRef.Default, Valuelbl = { FontAttributes = FontAttributes.Bold } });
                 Elements.DetailItem status = new Elements.DetailItem("Status:", shipments[i].ShortStatus, Color.White, FontRef.LargeHeader) { Padding = PaddingRef.None, BackgroundColor = ColorRef.RLBlueGray, Namelbl = { MinimumWidthRequest = 70 }, Valuelbl = { FontAttributes = FontAttributes.Bold } };
                 status.Children.Add(new Image { Source = "icon_collapseDown", HorizontalOptions = LayoutOptions.End });
@@ -97,8 +100,7 @@ namespace dalvadex
                     }
                 }
                 resultsLayout.Children.Add(new Elements.DetailItem("Service Level:", sls) { Padding = PaddingRef.LeftRight });
-				// resultsLayout is one object created before the loop. Each pass appends its rows
-				// to that same layout.
+				// The first pass adds the layout that holds the header; each later pass adds its own.
 				layout.Children.Add(resultsLayout);
 
                 StackLayout extrasLayout = new StackLayout
@@ -124,7 +126,7 @@ namespace dalvadex
 							Elements.StatusItem partyItem = new Elements.StatusItem(shipments[i].Parties[partyCount].Type, "", WebUtility.HtmlDecode(shipments[i].Parties[partyCount].Name), shipments[i].Parties[partyCount].PrimaryAddress.City + ", " + shipments[i].Parties[partyCount].PrimaryAddress.State);
                             partyItem.Children.Add(new Image { Source = "icon_swipe_lft.png" });
 							partyItem.Data = shipments[i].Parties[partyCount];
-							TapGestureRecognizer tgr = new TapGestureRecognizer();
+							TapGestureRecognizer tgr = new TapGestureRecognizer { CommandParameter = shipments[i].ShipmentNumber };
 							tgr.Tapped += (s, e) => { this.ShowPartyInfo(s, e); };
 							partyItem.GestureRecognizers.Add(tgr);
 							extrasLayout.Children.Add(partyItem);
@@ -135,12 +137,10 @@ namespace dalvadex
 								extrasLayout.Children.Add(new ContentView { Padding = PaddingRef.Bottom });
 							}
 						}
-						else
+						else if (partyCount == shipments[i].Parties.Length - 1 && extrasLayout.Children.Count > 1)
 						{
-							// A party with no name is not shown. The last child added to
-							// extrasLayout so far is removed in its place. For the first party
-							// this is the BILLING PARTIES header; otherwise it is the spacer that
-							// follows the previous party.
+							// A party with no name is not shown. When it is the last party, the
+							// spacer that follows the last party shown goes too; the header stays.
 							extrasLayout.Children.RemoveAt(extrasLayout.Children.Count - 1);
 						}
 					}
@@ -240,7 +240,7 @@ namespace dalvadex
         async void ShowPartyInfo(object sender, EventArgs e)
         {
             Party party = (sender as Elements.StatusItem).Data as Party;
-            await Navigation.PushAsync(new PartyPage(party, proNum));
+            await Navigation.PushAsync(new PartyPage(party, (string)((TappedEventArgs)e).Parameter));
         }
 
 		async void GetAnother(object sender, EventArgs e)

@@ -67,6 +67,18 @@ namespace dalvadex.Tests
             Assert.True(Phone.Tap("Acme Widgets"));
             Phone.Until(() => Phone.Screen.Contains("Pro #: 123456789"), "the party page");
             Assert.Contains("Shipper\nPro #: 123456789\nAcme Widgets\n1200 Industrial Pkwy\nCincinnati, OH\n45241", Phone.Screen);
+
+            // Two shipments share PO7781: each shows its own block, and the second's unnamed parties hide no row.
+            Xamarin.Forms.Platform.Android.Screen.Back();
+            Assert.True(Phone.Tap("TRACK ANOTHER SHIPMENT"));
+            Phone.Until(() => Phone.Screen.Contains("Track A Shipment"), "the tracking tab");
+            Phone.Main.Run(() => Tracking.pickerTrackType.Picker.SelectedIndex = 4);
+            Trace("PO7781");
+            Phone.Until(() => OnResults, "the results");
+            Assert.Contains("Service Level: | Standard\nBILLING PARTIES\nAcme Widgets", Phone.Screen);
+            Assert.Contains("Service Level: | Guaranteed\nBILLING PARTIES\nBlue Ridge Foods | Knoxville, TN | Shipper | (icon_swipe_lft.png)\nPeachtree Grocers | Atlanta, GA | Consignee | (icon_swipe_lft.png)\nHISTORY", Phone.Screen);
+            Assert.True(Phone.Tap("Acme Widgets"));
+            Phone.Until(() => Phone.Screen.Contains("Shipper\nPro #: 123456789"), "the first shipment's party page");
         }
 
         [Fact]
