@@ -42,10 +42,11 @@ namespace dalvadex
 			};
 
 			// Pressing return submits only when both fields are filled, so it never triggers the
-			// error list. The button goes through the full validation, which does show errors.
+			// error list, and not while a sign-in is pending (the button is then disabled). The
+			// button goes through the full validation, which does show errors.
 			myRLCID.Completed += (sender, e) =>
 			{
-				if (validateLoginFormSilent ())
+				if (btnLogin.IsEnabled && validateLoginFormSilent ())
 				{
 					onbtnLogin_Clicked (sender, e);
 				}
@@ -62,7 +63,7 @@ namespace dalvadex
 
 			passPhrase.Completed += (sender, e) =>
 			{
-				if (validateLoginFormSilent ())
+				if (btnLogin.IsEnabled && validateLoginFormSilent ())
 				{
 					onbtnLogin_Clicked (sender, e);
 				}

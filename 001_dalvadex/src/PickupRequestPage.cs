@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Net.Http;
 using Newtonsoft.Json;
@@ -590,7 +591,7 @@ namespace dalvadex
 			} else {
 				_gsdsSvc.RadioCircle.Checked = false;
 			}
-			if (sender == _gsamSvc.tempLayout || sender == _gsamSvc.RadioCircle) {
+			if (sender == _gsamSvc || sender == _gsamSvc.tempLayout || sender == _gsamSvc.RadioCircle) {
 				_gsamSvc.RadioCircle.Checked = true;
 			} else {
 				_gsamSvc.RadioCircle.Checked = false;
@@ -838,7 +839,7 @@ namespace dalvadex
 					City = origarray[0].Trim(),
 					State = origarray[1].Trim(),
 					ZipCode = ShipperZip.Entry.Text,
-					CountryCode = "USA",
+					CountryCode = ShipperCountry.Picker.SelectedIndex >= 0 ? _origins[ShipperCountry.Picker.Items[ShipperCountry.Picker.SelectedIndex]].ISO3 : "USA",
 					Terminal = null
 
 				};
@@ -861,7 +862,7 @@ namespace dalvadex
 						City = destArray[0].Trim(),
 						State = destArray[1].Trim(),
 						ZipCode = item.DestinationZip.Entry.Text,
-						CountryCode = "USA",
+						CountryCode = item.DestinationCountry.Picker.SelectedIndex >= 0 ? _destinations[item.DestinationCountry.Picker.Items[item.DestinationCountry.Picker.SelectedIndex]].ISO3 : "USA",
 						Terminal = null
 					};
 
@@ -989,7 +990,7 @@ namespace dalvadex
 					// The hourly window is sent with the GSDS code and Id 4; the window itself
 					// travels only in the description, e.g. "GSHW: 09:00 AM - 10:00 AM".
 					svList.Code = ServiceLevelEnum.GSDS;
-					svList.Description = string.Format("GSHW: {0} - {1}", (DateTime.Today.Add(_gshwStart.TimePicker.Time)).ToString("hh:mm tt"), (DateTime.Today.Add(_gshwEnd.TimePicker.Time)).ToString("hh:mm tt"));
+					svList.Description = string.Format("GSHW: {0} - {1}", (DateTime.Today.Add(_gshwStart.TimePicker.Time)).ToString("hh:mm tt", CultureInfo.InvariantCulture), (DateTime.Today.Add(_gshwEnd.TimePicker.Time)).ToString("hh:mm tt", CultureInfo.InvariantCulture));
                 }
 
 				var catts = new List<LoadAttributeType>();
@@ -1100,9 +1101,9 @@ namespace dalvadex
 
 					// Dates and times go to the service as text: "MM/dd/yyyy" and 12-hour "hh:mm
 					// tt", e.g. 14:05 becomes "02:05 PM".
-					request.PickupDate = PickupDate.DatePicker.Date.ToString("MM/dd/yyyy");
-					request.ReadyTime = (DateTime.Today.Add(ReadyTime.TimePicker.Time)).ToString("hh:mm tt");
-					request.CloseTime = (DateTime.Today.Add(CloseTime.TimePicker.Time)).ToString("hh:mm tt");
+					request.PickupDate = PickupDate.DatePicker.Date.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
+					request.ReadyTime = (DateTime.Today.Add(ReadyTime.TimePicker.Time)).ToString("hh:mm tt", CultureInfo.InvariantCulture);
+					request.CloseTime = (DateTime.Today.Add(CloseTime.TimePicker.Time)).ToString("hh:mm tt", CultureInfo.InvariantCulture);
 
 					var checkconstraints = new List<Constraint>();
 
@@ -1249,7 +1250,9 @@ namespace dalvadex
                 }
                 else
                 {
-					//Route validation failed
+					//Route validation failed; with no reply there is no message from the service
+					if (result == null)
+						routeResult.Messages.Add("Error Creating Pickup Request.");
 					foreach (var message in routeResult.Messages)
 					{
 						// Each route message is listed; ErrorMessages was cleared by validation,
@@ -1295,6 +1298,11 @@ namespace dalvadex
 				result = false;
 				ErrorMessages.Children.Add(new Label { Text = "Shipper Zip Code is required.", TextColor = Color.Red });
 			}
+			else if (ShipperCityState.Picker.SelectedIndex < 0)
+			{
+				result = false;
+				ErrorMessages.Children.Add(new Label { Text = "Shipper City / State is required.", TextColor = Color.Red });
+			}
 			if (string.IsNullOrEmpty(ShipperPhone.Entry.Text))
 			{
 				result = false;
@@ -1323,6 +1331,11 @@ namespace dalvadex
 				{
 					result = false;
 					ErrorMessages.Children.Add(new Label { Text = "Item " + (i + 1) + " Zip Code is required.", TextColor = Color.Red });
+				}
+				else if (item.DestinationCityState.Picker.SelectedIndex < 0)
+				{
+					result = false;
+					ErrorMessages.Children.Add(new Label { Text = "Item " + (i + 1) + " City / State is required.", TextColor = Color.Red });
 				}
 				if (string.IsNullOrEmpty(item.Weight.Entry.Text))
 				{

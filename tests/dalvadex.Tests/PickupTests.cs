@@ -217,6 +217,11 @@ namespace dalvadex.Tests
             Assert.True(Phone.Tap("SUBMIT"));
             Assert.Contains("Close Time cannot be before Now.", Errors);
 
+            Set(() => { Form.ShipperZip.Entry.Text = "4524"; Destination(0).DestinationZip.Entry.Text = "3791"; });
+            Assert.True(Phone.Tap("SUBMIT"));
+            Assert.Contains("Shipper City / State is required.", Errors);
+            Assert.Contains("Item 1 City / State is required.", Errors);
+
             Pick(Form.ShipperCountry.Picker, "CANADA");
             Phone.Until(() => Items(Destination(0).DestinationCountry.Picker).Length == 2, "the destinations from Canada");
             Pick(Destination(0).DestinationCountry.Picker, "CANADA");

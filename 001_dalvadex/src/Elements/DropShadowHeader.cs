@@ -24,15 +24,13 @@ namespace dalvadex.Elements
 			this.Children.Add(new GALVOVELHeaderLabel { Text = text, BackgroundColor = Color.Transparent, TextColor = textColor, FontSize = fontSize, HorizontalOptions = LayoutOptions.Start, VerticalOptions = LayoutOptions.Fill,FontFamily=fontName,StyleId=fontName }, 0, 0);
 		}
 		/// <summary>
-		/// The VerticalOpts argument is never read; both labels take the grid's own
-		/// VerticalOptions.
+		/// Both labels take the VerticalOpts argument.
 		/// </summary>
 		public DropShadowHeader(string text,Color textColor, Color shadowColor, double fontSize,  LayoutOptions horizontalOpts, LayoutOptions VerticalOpts,string fontName)
 		{
-			// Both copies use textColor here and shadowColor is not read, so the offset copy is
-			// the same colour as the text.
-			this.Children.Add(new GALVOVELHeaderLabel { Text = text, BackgroundColor = Color.Transparent, TextColor = textColor, FontSize = fontSize,  HorizontalOptions=horizontalOpts, VerticalOptions=this.VerticalOptions, TranslationX = 1, TranslationY = 1,FontFamily=fontName,StyleId=fontName }, 0, 0);
-			this.Children.Add(new GALVOVELHeaderLabel { Text = text, BackgroundColor = Color.Transparent, TextColor = textColor, HorizontalOptions = horizontalOpts, VerticalOptions = this.VerticalOptions, FontSize = fontSize,FontFamily=fontName,StyleId=fontName }, 0, 0);
+			// The offset copy takes shadowColor and the copy on top textColor.
+			this.Children.Add(new GALVOVELHeaderLabel { Text = text, BackgroundColor = Color.Transparent, TextColor = shadowColor, FontSize = fontSize,  HorizontalOptions=horizontalOpts, VerticalOptions=VerticalOpts, TranslationX = 1, TranslationY = 1,FontFamily=fontName,StyleId=fontName }, 0, 0);
+			this.Children.Add(new GALVOVELHeaderLabel { Text = text, BackgroundColor = Color.Transparent, TextColor = textColor, HorizontalOptions = horizontalOpts, VerticalOptions = VerticalOpts, FontSize = fontSize,FontFamily=fontName,StyleId=fontName }, 0, 0);
 		}
 	}
 }

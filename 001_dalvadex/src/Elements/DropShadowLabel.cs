@@ -23,12 +23,12 @@ namespace dalvadex.Elements
 			this.Children.Add(new Label { Text = text, BackgroundColor = Color.Transparent, TextColor = textColor, FontSize = fontSize, HorizontalOptions = LayoutOptions.Start, VerticalOptions = LayoutOptions.Fill }, 0, 0);
 		}
 		/// <summary>
-		/// As in the header, VerticalOpts is not read and both copies use textColor.
+		/// As in the header, both copies take VerticalOpts, and the offset copy shadowColor.
 		/// </summary>
 		public DropShadowLabel(string text,Color textColor, Color shadowColor, double fontSize,  LayoutOptions horizontalOpts, LayoutOptions VerticalOpts)
 		{
-			this.Children.Add(new Label { Text = text, BackgroundColor = Color.Transparent, TextColor = textColor, FontSize = fontSize,  HorizontalOptions=horizontalOpts, VerticalOptions=this.VerticalOptions, TranslationX = 1, TranslationY = 1}, 0, 0);
-			this.Children.Add(new Label { Text = text, BackgroundColor = Color.Transparent, TextColor = textColor, HorizontalOptions = horizontalOpts, VerticalOptions = this.VerticalOptions, FontSize = fontSize }, 0, 0);
+			this.Children.Add(new Label { Text = text, BackgroundColor = Color.Transparent, TextColor = shadowColor, FontSize = fontSize,  HorizontalOptions=horizontalOpts, VerticalOptions=VerticalOpts, TranslationX = 1, TranslationY = 1}, 0, 0);
+			this.Children.Add(new Label { Text = text, BackgroundColor = Color.Transparent, TextColor = textColor, HorizontalOptions = horizontalOpts, VerticalOptions = VerticalOpts, FontSize = fontSize }, 0, 0);
 		}
 	}
 }
