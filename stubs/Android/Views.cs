@@ -26,7 +26,14 @@ namespace Android.Views
 
     public class View
     {
-        public void Layout(int l, int t, int r, int b) { }
+        public int Width { get; private set; }
+        public int Height { get; private set; }
+
+        public void Layout(int l, int t, int r, int b)
+        {
+            Width = r - l;
+            Height = b - t;
+        }
     }
 
     public class ViewGroup : View

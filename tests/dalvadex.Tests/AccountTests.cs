@@ -46,6 +46,8 @@ namespace dalvadex.Tests
             Assert.True(Phone.Tap("Forgot username or password?"));
             Assert.True(Phone.Popup("Need Assistance?"));
             Assert.True(Phone.Popup(Settings.RLCSUPPORTNumberDisplay));
+            var popup = Phone.Main.Run(() => Android.App.Dialog.Open.Last().ContentView);
+            Assert.Equal(((int)App.ScreenSize.Width, (int)App.ScreenSize.Height), (popup.Width, popup.Height));
 
             Assert.True(Phone.Tap(Settings.RLCSUPPORTNumberDisplay));
             Assert.Equal(Settings.RLCSUPPORTNumber, CrossMessaging.Current.PhoneDialer.Calls.Last());

@@ -15,9 +15,8 @@ namespace dalvadex.Droid.Infrastructure
             var layoutParams = new ViewGroup.LayoutParams((int)size.Width, (int)size.Height);
             viewGroup.LayoutParameters = layoutParams;
             view.Layout(size);
-            // The native bounds use the requested size, not the size argument, so an unset request
-            // gives a wrong-sized view.
-            viewGroup.Layout(0, 0, (int)view.WidthRequest, (int)view.HeightRequest);
+            // The native bounds take the size argument, as the layout parameters do.
+            viewGroup.Layout(0, 0, (int)size.Width, (int)size.Height);
             return viewGroup;
         }
     }
