@@ -118,16 +118,16 @@ namespace dalvadex
 			//Contact Information Header
 			GALVOVELScrollLayout.Children.Add(new StackLayout { Padding = PaddingRef.Top }); //bit of spacing
 			GALVOVELScrollLayout.Children.Add(ContactHeader = new RLFormCheckbox("Contact Information", "If different than Shipper Information"));
-			var COF8GR = new Xamarin.Forms.TapGestureRecognizer ();
-			COF8GR.Tapped += (s, e) => {
+			var contactGR = new Xamarin.Forms.TapGestureRecognizer ();
+			contactGR.Tapped += (s, e) => {
 				toggleContactInfo(s, e);
 			};
 			// Default tap handling is removed so a single recognizer toggles both the box and the
 			// section.
 			ContactHeader.CheckBox.GestureRecognizers.Clear ();
-			ContactHeader.CheckBox.GestureRecognizers.Add (COF8GR);
+			ContactHeader.CheckBox.GestureRecognizers.Add (contactGR);
 			ContactHeader.tempLayout.GestureRecognizers.Clear ();
-			ContactHeader.tempLayout.GestureRecognizers.Add (COF8GR);
+			ContactHeader.tempLayout.GestureRecognizers.Add (contactGR);
 
 			ContactSection = new StackLayout
 			{

@@ -85,7 +85,7 @@ namespace dalvadex.Tests
             Assert.True(Form.OverDimensions.CheckBox.Checked);
             Assert.Contains("Pieces: | [: ]", Phone.Screen);
 
-            Phone.TapView(Phone.Main.Run(() => (View)Form.Hazmat.Children[2]));
+            Phone.TapView(Phone.Main.Run(() => Form.Hazmat.Children[2]));
             Phone.Until(() => Phone.MainPage.CurrentPage is AccessorialPage, "the option's page");
             Assert.StartsWith("Hazmat\nSelect this option if your freight is classified as hazardous.", Phone.Screen.Split('\n', 2)[1]);
 
